@@ -32,6 +32,8 @@ namespace Example
 
         public void Warn(string message) => Console.WriteLine("WARN " + message);
 
+        public void Warn(string message, Exception exception) => Warn(message + " " + exception.GetType().Name);
+
         public void Error(string message) => Console.WriteLine("ERROR " + message);
 
         public void Error(string message, Exception exception) => Error(message + " " + exception.GetType().Name);

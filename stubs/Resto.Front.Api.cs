@@ -14,6 +14,8 @@ namespace Resto.Front.Api
 
         void Warn(string message);
 
+        void Warn(string message, Exception exception);
+
         void Error(string message);
 
         void Error(string message, Exception exception);

@@ -49,6 +49,8 @@ namespace Plugin.Tests
 
         void ILog.Warn(string message) => lines.Add("WARN " + message);
 
+        void ILog.Warn(string message, Exception exception) => lines.Add("WARN " + message + " " + exception.GetType().Name);
+
         void ILog.Error(string message) => lines.Add("ERROR " + message);
 
         void ILog.Error(string message, Exception exception) => lines.Add("ERROR " + message + " " + exception.GetType().Name);
@@ -95,7 +97,7 @@ namespace Plugin.Tests
             logger.Error(new TimeoutException(), "Failed");
             logger.Error("Failed {Amount}", 1.5);
             logger.Information("Paid");
-            logger.Warning("Slow");
+            logger.Warning(new TimeoutException(), "Slow");
             logger.Debug("Detail");
             logger.Fatal(new TimeoutException(), "Crashed");
             Assert.Equal(new[]
@@ -103,9 +105,9 @@ namespace Plugin.Tests
                 "ERROR Failed TimeoutException",
                 "ERROR Failed 1,5",
                 "INFO Paid",
-                "WARN Slow",
+                "WARN Slow TimeoutException",
                 "WARN Detail",
-                "WARN Crashed"
+                "ERROR Crashed TimeoutException"
             }, lines);
         }
 

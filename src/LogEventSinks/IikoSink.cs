@@ -15,15 +15,13 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Only Error and Information keep their own level; every other level, Verbose and Debug
-        /// included, is written to the till log as a warning.
+        /// Error and Fatal are written to the till log as errors and Information keeps its level;
+        /// every other level, Verbose and Debug included, is written as a warning. An exception is kept.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage(_formatProvider);
-            // Fatal is not Error, so fatal events are also written as warnings and their exception
-            // is dropped.
-            if (logEvent.Level == Serilog.Events.LogEventLevel.Error)
+            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error)
             {
                 if (logEvent.Exception != null)
                 {
@@ -39,6 +37,10 @@ namespace Plugin.LogEventSinks
                 if (logEvent.Level == Serilog.Events.LogEventLevel.Information)
                 {
                     PluginContext.Log.Info(message);
+                }
+                else if (logEvent.Exception != null)
+                {
+                    PluginContext.Log.Warn(message, logEvent.Exception);
                 }
                 else
                 {
