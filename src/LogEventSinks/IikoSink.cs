@@ -21,7 +21,7 @@ namespace Plugin.LogEventSinks
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage(_formatProvider);
-            if (logEvent.Level >= Serilog.Events.LogEventLevel.Error)
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 if (logEvent.Exception != null)
                 {
@@ -34,7 +34,7 @@ namespace Plugin.LogEventSinks
             }
             else
             {
-                if (logEvent.Level == Serilog.Events.LogEventLevel.Information)
+                if (logEvent.Level == LogEventLevel.Information)
                 {
                     PluginContext.Log.Info(message);
                 }
